@@ -31,10 +31,11 @@ namespace KSoTiconBD.ServiceReference {
         object AS_DataRequest(string ProviderName, object[] Data);
         
         /// <summary>
-        /// No known-type attribute is declared here; the result relies on the contract's other
-        /// declarations to serialize arrays.
+        /// Known types apply per operation, so the array of provider names needs its own
+        /// declaration; without it the result fails to deserialize.
         /// </summary>
         [global::System.ServiceModel.OperationContractAttribute(Action="http://kactus/IKSoTiconWCF/AS_GetProviderNames", ReplyAction="http://kactus/IKSoTiconWCF/AS_GetProviderNamesResponse")]
+        [global::System.ServiceModel.ServiceKnownTypeAttribute(typeof(object[]))]
         object AS_GetProviderNames();
         
         [global::System.ServiceModel.OperationContractAttribute(Action="http://kactus/IKSoTiconWCF/AS_GetParams", ReplyAction="http://kactus/IKSoTiconWCF/AS_GetParamsResponse")]
