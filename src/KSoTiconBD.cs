@@ -279,13 +279,14 @@ namespace KSoTiconBD
         }
         /// <summary>
         /// Both values are kept so that InicializaServer can rebuild the channel after a
-        /// communication failure. Each call replaces the current channel without closing the old
-        /// one.
+        /// communication failure. Each call aborts the current channel before replacing it.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
+
+            if (com != null) { ((IClientChannel)com).Abort(); }
 
              com = new ServiceWrapper<ServiceReference.IKSoTiconWCF>(valueA, valueB).Channel;
         }
@@ -297,7 +298,7 @@ namespace KSoTiconBD
 
        /// <summary>
        /// A faulted WCF channel throws if Close is called, so it is aborted instead; any other
-       /// state is closed normally.
+       /// state is closed normally, and aborted if Close fails.
        /// </summary>
        public void Dispose()
         {
@@ -309,7 +310,15 @@ namespace KSoTiconBD
                     return;
                 }
 
-                ((IClientChannel)com).Close();
+                try
+                {
+                    ((IClientChannel)com).Close();
+                }
+                catch (Exception)
+                {
+                    ((IClientChannel)com).Abort();
+                    throw;
+                }
             }
         }
 
@@ -346,11 +355,11 @@ namespace KSoTiconBD
             }
             catch (TimeoutException te_ex22)
             {
-                // A timeout during login is not raised. It returns 0 with the timeout text in
-                // p_txtError, and InicializaServer treats 0 as success.
+                // A timeout during login is not raised. It returns -1 with the timeout text in
+                // p_txtError, and InicializaServer raises that text as a failed login.
                 p_data_out = (object)0;
                 p_txtError = te_ex22.Message;
-                return 0;
+                return -1;
             }
             catch (Exception ge_ex)
             {

@@ -1,4 +1,6 @@
 using System;
+using System.Net;
+using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using Xunit;
 
@@ -37,6 +39,13 @@ namespace KSoTiconBD.Tests
             rechazado.Set_Appserver("localhost", servidor.Puerto);
             Assert.NotEqual(0, rechazado.ProgramLogin(new object[] { "" }, out dataOut, out txtError));
             Assert.Equal("Usuario no valido", txtError);
+
+            TcpListener mudo = new TcpListener(IPAddress.Loopback, 0);
+            mudo.Start();
+            using KSoTicon sinRespuesta = new KSoTicon();
+            sinRespuesta.Set_Appserver("localhost", ((IPEndPoint)mudo.LocalEndpoint).Port.ToString());
+            Assert.NotEqual(0, sinRespuesta.ProgramLogin(new object[] { "ana" }, out dataOut, out txtError));
+            mudo.Stop();
         }
 
         [Fact]
