@@ -337,28 +337,28 @@ namespace KSoTiconBD
 
 
             }
-            catch (FaultException fe_ex22)
+            catch (FaultException fe_ex)
             {
-                throw new COMException(fe_ex22.Message);
+                throw new COMException(fe_ex.Message);
 
             }
-            catch (CommunicationException ce_ex22)
+            catch (CommunicationException ce_ex)
             {
                 if (((IClientChannel)com).State == CommunicationState.Opened)
                 {
-                    throw new COMException(ce_ex22.Message);
+                    throw new COMException(ce_ex.Message);
                 }
                 else
                 {
-                    throw new COMException(ce_ex22.Message);
+                    throw new COMException(ce_ex.Message);
                 }
             }
-            catch (TimeoutException te_ex22)
+            catch (TimeoutException te_ex)
             {
                 // A timeout during login is not raised. It returns -1 with the timeout text in
                 // p_txtError, and InicializaServer raises that text as a failed login.
                 p_data_out = (object)0;
-                p_txtError = te_ex22.Message;
+                p_txtError = te_ex.Message;
                 return -1;
             }
             catch (Exception ge_ex)
