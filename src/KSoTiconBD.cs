@@ -44,8 +44,8 @@ namespace KSoTiconBD
         object g_data_in = null;
         object g_data_out = null;
         string g_Txterror = null;
-        string g_valueA = null;
-        string g_valueB = null;
+        string g_host = null;
+        string g_port = null;
 
         #region "Invokation methods"
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
@@ -269,7 +269,7 @@ namespace KSoTiconBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
 
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) != 0)
             {
@@ -283,8 +283,8 @@ namespace KSoTiconBD
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = valueA;
+            g_port = valueB;
 
             if (com != null) { ((IClientChannel)com).Abort(); }
 
