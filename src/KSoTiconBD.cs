@@ -357,7 +357,7 @@ namespace KSoTiconBD
             {
                 // A timeout during login is not raised. It returns -1 with the timeout text in
                 // p_txtError, and InicializaServer raises that text as a failed login.
-                p_data_out = (object)0;
+                p_data_out = 0;
                 p_txtError = te_ex.Message;
                 return -1;
             }
@@ -373,7 +373,7 @@ namespace KSoTiconBD
             // DBNull input is sent as the one-element array {""}; any other non-array input fails
             // the cast before the try block.
             if (pDataIN is DBNull) { data = new object[1]; data[0] = ""; }
-            else { data = (object[])pDataIN; ; }
+            else { data = (object[])pDataIN; }
             try
             {
                 object[] p_data_out;
@@ -499,9 +499,7 @@ namespace KSoTiconBD
                 object[] data = (object[])pDataIN;
 
 
-                int valor= com.GenerarRMT(data);
-
-                 return valor;
+                return com.GenerarRMT(data);
 
 
             }
